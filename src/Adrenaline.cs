@@ -76,8 +76,7 @@ namespace WeaponWeightPickups
 		public void Drain()
 		{
 			// Stamina drains only above 6 units of speed. Below that, sprinting costs nothing. The
-			// speed is the sum of the absolute X and Y velocities, not their true length, so
-			// diagonal movement reads higher.
+			// speed is the length of the horizontal velocity, whatever its direction.
 			if (GetHorizontalSpeed() >= DRAIN_MIN_VEL)
 			{
 				var drain = Main.INI.AdrenDrainPerSec;
@@ -109,7 +108,7 @@ namespace WeaponWeightPickups
 		private float GetHorizontalSpeed()
 		{
 			var playerChar = Game.LocalPlayer.Character;
-			return Math.Abs(playerChar.Velocity.X) + Math.Abs(playerChar.Velocity.Y);
+			return (float)Math.Sqrt(playerChar.Velocity.X * playerChar.Velocity.X + playerChar.Velocity.Y * playerChar.Velocity.Y);
 		}
 	}
 }

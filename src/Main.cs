@@ -72,13 +72,16 @@ namespace WeaponWeightPickups
             if (!Game.isGameKeyPressed(GameKey.Crouch))
             {
                 // Hurrying gives no boost once the bar drops below half a second's drain, but it
-                // keeps draining while the key is held. Crouching skips both the boost check and
-                // the drain.
+                // keeps draining while the key is held. Crouching gives neither boost nor drain.
                 if (adren.Amount < (INI.AdrenDrainPerSec / 2))
                 {
                     boost = 0f;
                 }
                 adren.Drain();
+            }
+            else
+            {
+                boost = 0f;
             }
 
             return boost;
@@ -515,9 +518,8 @@ namespace WeaponWeightPickups
                 angleA = vecGround.DistanceTo(vecPc);
 
                 // The law of cosines gives the tilt angle between the ground-to-ground span and
-                // the horizontal. The result in radians is scaled by 100 rather than converted to
-                // degrees, so 0.1 rad gives 10, and the 15/10 and 30/20 limits are in these units.
-                return (float)(angleMultiplier * 100 * (Math.Acos(
+                // the horizontal, converted to degrees, the unit of the 15/10 and 30/20 limits.
+                return (float)(angleMultiplier * 180 / Math.PI * (Math.Acos(
                        (Math.Pow(angleC, 2) + Math.Pow(angleB, 2) - Math.Pow(angleA, 2)) /
                        (2 * angleC * angleB))));
             }
