@@ -28,6 +28,12 @@ namespace ScriptHostExample
 
 				Console.WriteLine("> " + line.Trim());
 
+				if (script == null && (words[0] == "press" || words[0] == "tick"))
+				{
+					Console.WriteLine("Type start first.");
+					continue;
+				}
+
 				try
 				{
 					switch (words[0])
@@ -56,10 +62,6 @@ namespace ScriptHostExample
 						case "tick": Tick(script, words.Length > 1 ? int.Parse(words[1]) : 1); break;
 						default: Console.WriteLine("Unknown command: " + words[0]); break;
 					}
-				}
-				catch (NullReferenceException)
-				{
-					Console.WriteLine("Type start first.");
 				}
 				catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException)
 				{

@@ -120,7 +120,7 @@ namespace GTA
 
 		public static void DisplayText(string text, int duration)
 		{
-			System.Console.WriteLine(text);
+			DisplayText(text);
 		}
 
 		public static class Console
