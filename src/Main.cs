@@ -502,7 +502,7 @@ namespace WeaponWeightPickups
                 }
 
                 // Interpolated position
-                linearInterp = Vector3.Lerp(vecPc, vecOff, 1f);
+                linearInterp = Vector3.Lerp(vecPc, vecOff, 0.5f);
                 // If either end of the weapon lands more than 0.15 above or below the centre, 999
                 // is returned, which fails every angle limit in DropWeapon and forces another try.
                 if (Math.Abs(vecPc.Z - position.Z) > 0.15f || Math.Abs(vecOff.Z - position.Z) > 0.15f)

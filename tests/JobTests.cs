@@ -148,6 +148,7 @@ namespace WeaponWeightPickups.Tests
 			Assert.Equal(40, pickup.Ammo);
 			Assert.Equal(4, pickup.CurrentRoom);
 			Assert.True(pickup.Position.Y > 1f);
+			Assert.Equal(Ped.Position.X, pickup.Position.X, 3);
 			Assert.Equal(Weapon.Unarmed, Ped.CurrentWeapon);
 			Assert.False(Ped.Weapons.AnyHandgun.isPresent);
 			Assert.Equal(0, Ped.Weapons.FromType(Weapon.Pistol).Ammo);
