@@ -471,7 +471,7 @@ namespace WeaponWeightPickups
             {
                 Vector3 vecPc, vecOff, vecGround;
                 int angleMultiplier = 1;
-                double angleC, angleB, angleA;
+                double sideC, sideB, sideA;
 
                 switch (rotationAxis)
                 {
@@ -513,15 +513,15 @@ namespace WeaponWeightPickups
                 // Horizontal vector
                 vecGround = new Vector3(vecPc.X, vecPc.Y, vecOff.Z);
 
-                angleC = vecPc.DistanceTo(vecOff);
-                angleB = vecOff.DistanceTo(vecGround);
-                angleA = vecGround.DistanceTo(vecPc);
+                sideC = vecPc.DistanceTo(vecOff);
+                sideB = vecOff.DistanceTo(vecGround);
+                sideA = vecGround.DistanceTo(vecPc);
 
                 // The law of cosines gives the tilt angle between the ground-to-ground span and
                 // the horizontal, converted to degrees, the unit of the 15/10 and 30/20 limits.
                 return (float)(angleMultiplier * 180 / Math.PI * (Math.Acos(
-                       (Math.Pow(angleC, 2) + Math.Pow(angleB, 2) - Math.Pow(angleA, 2)) /
-                       (2 * angleC * angleB))));
+                       (Math.Pow(sideC, 2) + Math.Pow(sideB, 2) - Math.Pow(sideA, 2)) /
+                       (2 * sideC * sideB))));
             }
 
             public void SetRotatedAngles()
