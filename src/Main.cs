@@ -188,12 +188,12 @@ namespace WeaponWeightPickups
             if (!INI.ShowAdrenalineBar || adren.IsFull || pc.isSittingInVehicle())
                 return;
 
-            RectangleF BARS_LOC_MAX = e.Graphics.GetRadarRectangle(FontScaling.FontSize);
-            float height = BARS_LOC_MAX.Height * 0.07f;
-            float width = BARS_LOC_MAX.Width;
-            float x = INI.AdrenBarPositionX + BARS_LOC_MAX.X + (BARS_LOC_MAX.Width * 0.50f);
-            float y = INI.AdrenBarPositionY + BARS_LOC_MAX.Bottom + (BARS_LOC_MAX.Height * 0.10f);
-            float margin = BARS_LOC_MAX.Height * 0.025f;
+            RectangleF radar = e.Graphics.GetRadarRectangle(FontScaling.FontSize);
+            float height = radar.Height * 0.07f;
+            float width = radar.Width;
+            float x = INI.AdrenBarPositionX + radar.X + (radar.Width * 0.50f);
+            float y = INI.AdrenBarPositionY + radar.Bottom + (radar.Height * 0.10f);
+            float margin = radar.Height * 0.025f;
 
             e.Graphics.DrawRectangle(x, y, width, height, Color.Black); // Draw background
             height -= margin;
@@ -203,7 +203,7 @@ namespace WeaponWeightPickups
             width *= adren.Amount / 100f;
             // Shifts the fill left by half the empty width so it lines up with the track's left
             // edge and shrinks toward it.
-            x -= (BARS_LOC_MAX.Width - (width + margin)) / 2;
+            x -= (radar.Width - (width + margin)) / 2;
             e.Graphics.DrawRectangle(x, y, width, height, Color.White); // Draw amount
         }
 
