@@ -268,15 +268,15 @@ namespace WeaponWeightPickups
 
         private void UpdatePickupRooms()
         {
-            foreach (WeapPickup weapon in weapPickupList)
+            foreach (WeapPickup weapPickup in weapPickupList)
             {
                 // Pickups within 100 of the player are moved into the player's interior room so
                 // they stay visible indoors.
-                if (Exists(weapon) && weapon.Pickup.CurrentRoom != pc.CurrentRoom)
+                if (Exists(weapPickup) && weapPickup.Pickup.CurrentRoom != pc.CurrentRoom)
                 {
-                    if (weapon.Pickup.Position.DistanceTo(pc.Position) <= 100f)
+                    if (weapPickup.Pickup.Position.DistanceTo(pc.Position) <= 100f)
                     {
-                        weapon.Pickup.CurrentRoom = pc.CurrentRoom;
+                        weapPickup.Pickup.CurrentRoom = pc.CurrentRoom;
                     }
                 }
             }
